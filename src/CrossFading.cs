@@ -92,7 +92,7 @@ public class CrossFading : MonoBehaviour
             // left, alpha is 0.25.
             alpha = timeLeft/fadeDuration;
             alpha = Mathf.Clamp01(alpha);
-            canvus.color = new Color(c.r, c.g, c.b, alpha/2);
+            canvus.color = new Color(c.r, c.g, c.b, alpha);
         }
         else{
             alpha = timeLeft/fadeDuration;

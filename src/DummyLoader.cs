@@ -4,6 +4,7 @@ public class DummyLoader : MonoBehaviour {
     
 	// Use this for initialization
 	void Start () {
+		CONST.APP_RUN_COUNT++;
 	}
 	
 	// Update is called once per frame

@@ -48,7 +48,7 @@ public class FadeIn : MonoBehaviour
             }
             else{
                 // Final colour set once the fade time runs out; doFading stops further updates.
-                canvus.SetColor(new Color(0,0,0, 2));
+                canvus.SetColor(new Color(0,0,0, 1));
                 doFading = false;
             }
         }

@@ -67,8 +67,8 @@ public class LevelParser: MonoBehaviour
             checkPoint.trackDirection = (nextCheckPoint.transform.position - checkPoint.transform.position).normalized;
         }
 
-        // A single checkpoint gets no link and is reported as missing, the same as zero.
-        if (checkPointList.Count > 1)
+        // A single checkpoint gets no link but still marks the lap; only zero is reported missing.
+        if (checkPointList.Count > 0)
         {
             CheckPoint checkPoint = checkPointList[0];
             GameController.GetInstance().lapGo = checkPoint.gameObject;
@@ -124,12 +124,14 @@ public class LevelParser: MonoBehaviour
         if (lowerTrKey.IndexOf("zone_trigger") > -1)
         {
             MeshCollider mc = createMeshCollider(t);
+            mc.isTrigger = true;
             t.parent.gameObject.layer = 13;
         }
 
         if (lowerTrKey.IndexOf("ditch_trigger") > -1)
         {
             MeshCollider mc = createMeshCollider(t);
+            mc.isTrigger = true;
             t.parent.gameObject.layer = 18;
         }
 
@@ -180,7 +182,7 @@ public class LevelParser: MonoBehaviour
 
     /// <summary>
     /// The three rigidbody helpers differ only in mass and drag. Light uses mass 1 and drag 1,
-    /// medium uses 100 and 0.5, heavy uses 5 and 1.
+    /// medium uses 5 and 0.5, heavy uses 100 and 1.
     /// </summary>
     private void setupLightRB(Transform t)
     {
@@ -199,7 +201,7 @@ public class LevelParser: MonoBehaviour
         t.parent.gameObject.tag = "collision";
         t.parent.gameObject.layer = 20;
         t.parent.gameObject.AddComponent(typeof(Rigidbody));
-        t.parent.GetComponent<Rigidbody>().mass = 100.0f;
+        t.parent.GetComponent<Rigidbody>().mass = 5.0f;
         t.parent.GetComponent<Rigidbody>().drag = 0.5f;
         Destroy(t.gameObject);
     }
@@ -210,7 +212,7 @@ public class LevelParser: MonoBehaviour
         t.parent.gameObject.tag = "collision";
         t.parent.gameObject.layer = 20;
         t.parent.gameObject.AddComponent(typeof(Rigidbody));
-        t.parent.GetComponent<Rigidbody>().mass = 5.0f;
+        t.parent.GetComponent<Rigidbody>().mass = 100.0f;
         t.parent.GetComponent<Rigidbody>().drag = 1.0f;
         Destroy(t.gameObject);
     }

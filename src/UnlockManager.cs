@@ -47,6 +47,7 @@ public class UnlockManager : MonoBehaviour {
 	void Start () {
 		// Music library use is forced off on every launch, not only on first install.
 		PlayerPrefs.SetInt(CONST.KEY_MUSIC_LIBRARY_USE,0);
+		StartCoroutine(InitializePlugin());
 
 		// KEY_APP_INSTALL is 0 or missing only before the first career sync, so only then are
 		// settings and progress reset.
@@ -466,7 +467,7 @@ public class UnlockManager : MonoBehaviour {
 
 	public bool IsLocked(UnlockKey itemKey, int diffLevel)
 	{
-		return false;
+		return PlayerPrefs.GetInt(itemKey.ToString()+diffLevel.ToString(),0) == 0;
 	}
 
 	public bool IsHidden(UnlockKey itemKey)

@@ -235,7 +235,7 @@ public class carController : MonoBehaviour
 			idleSound.volume=vol;
 
 
-		Time.timeScale=2;
+		Time.timeScale=1;
 	}
 	void OnGameEnd (RREvent evt)
 	{

@@ -1,0 +1,74 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// The player's part: reads the start's input lines (tap NAME, down KEY, up KEY, wait SECONDS,
+/// screen) and runs frames.
+/// </summary>
+public static class Player
+{
+    public static void Start(string scene)
+    {
+        Runtime.SceneBuilder = Scenes.Build;
+        Runtime.LoadScene(scene);
+        Runtime.Run(0.2f);
+    }
+
+    public static void Execute(string line)
+    {
+        string[] words = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0)
+            return;
+        string arg = words.Length > 1 ? words[1].Trim() : string.Empty;
+        switch (words[0])
+        {
+            case "tap":
+                Input.Touch();
+                if (!Prime31.EtceteraAndroid.Answer(arg) && !UIManager.instance.Tap(arg))
+                    Console.WriteLine("tap " + arg + ": nothing took the tap");
+                Runtime.Step();
+                break;
+            case "down":
+            case "up":
+                KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), arg, true);
+                if (key >= KeyCode.JoystickButton0)
+                    Input.SetJoystickNames("Gamepad");
+                Input.SetKey(key, words[0] == "down");
+                Runtime.Step();
+                break;
+            case "wait":
+                Runtime.Run(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture));
+                break;
+            case "screen":
+                Console.WriteLine(Screen());
+                break;
+            default:
+                Console.WriteLine("unknown line: " + line);
+                break;
+        }
+    }
+
+    /// <summary>The active texts and buttons, the focus, the input lock and any native alert.</summary>
+    public static string Screen()
+    {
+        List<string> lines = new List<string> { "scene: " + Application.loadedLevelName + (UIManager.instance.IsInputLocked ? " (input locked)" : string.Empty) };
+        if (Prime31.EtceteraAndroid.shownAlertButtons.Length > 0)
+            lines.Add("alert: " + string.Join(" / ", Prime31.EtceteraAndroid.shownAlertButtons));
+        GameController game = GameController.GetInstance();
+        if (game)
+            lines.Add("race: " + game.GameCurrentState + ", score " + game.TotalScore);
+        foreach (UIController ui in UnityEngine.Object.FindObjectsOfType<UIController>())
+            if (ui.HighlightedItem)
+                lines.Add("focus: " + ui.HighlightedItem.name);
+        List<string> buttons = new List<string>();
+        foreach (UIButton b in UnityEngine.Object.FindObjectsOfType<UIButton>())
+            if (!b.IsHidden())
+                buttons.Add(b.color.a < 0.999f ? b.name + "(alpha " + b.color.a.ToString("0.00") + ")" : b.name);
+        lines.Add("buttons: " + string.Join(", ", buttons));
+        foreach (SpriteText t in UnityEngine.Object.FindObjectsOfType<SpriteText>())
+            if (t.Text.Length > 0)
+                lines.Add("text " + t.name + ": " + t.Text);
+        return string.Join(Environment.NewLine, lines);
+    }
+}

@@ -1,0 +1,2 @@
+// The menu names the fade direction FadeMode; one enum serves both names.
+global using FadeMode = FadeDirection;

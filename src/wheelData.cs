@@ -1,0 +1,4 @@
+/// <summary>Per-wheel ground contact data.</summary>
+public class wheelData
+{
+}
