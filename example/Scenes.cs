@@ -53,32 +53,32 @@ public static class Scenes
     }
 
     /// <summary>
-    /// A race on a loop around (60, 0, 0), driven anticlockwise seen from above when the car holds
-    /// gas and right steering from the start at the origin facing +z.
+    /// A race on the loop the car drives clockwise (seen from above) when it holds gas and right
+    /// steering from the start at the origin facing +z: gates on its west, north, east and south.
     /// </summary>
     private static void BuildRace()
     {
         EnsureInput();
         Transform env = new GameObject("environment").transform;
-        Vector3 gate = new Vector3(20, 10, 2);
+        Vector3 northGate = new Vector3(60, 10, 2), eastGate = new Vector3(2, 10, 60);
         Make("start", env, Vector3.zero, Vector3.one, "start_position");
-        Make("lap_01", env, new Vector3(0, 0, 8), gate, "status_trigger");
-        Make("lap_02", env, new Vector3(120, 0, 0), new Vector3(20, 10, 20), "status_trigger");
-        Make("cp_01", env, new Vector3(0, 0, 4), gate, "checkpoint_trigger");
-        Make("cp_02", env, new Vector3(60, 0, 60), new Vector3(2, 10, 20), "checkpoint_trigger");
-        Make("cp_03", env, new Vector3(120, 0, -4), gate, "checkpoint_trigger");
-        Make("cp_04", env, new Vector3(60, 0, -60), new Vector3(2, 10, 20), "checkpoint_trigger");
+        Make("lap_01", env, new Vector3(30, 0, 90), northGate, "status_trigger");
+        Make("lap_02", env, new Vector3(170, 0, 100), northGate, "status_trigger");
+        Make("cp_01", env, new Vector3(30, 0, 85), northGate, "checkpoint_trigger");
+        Make("cp_02", env, new Vector3(100, 0, 145), eastGate, "checkpoint_trigger");
+        Make("cp_03", env, new Vector3(170, 0, 95), northGate, "checkpoint_trigger");
+        Make("cp_04", env, new Vector3(100, 0, 30), eastGate, "checkpoint_trigger");
         Make("spawn_01", env, Vector3.zero, Vector3.one, "spawn_location");
-        Make("spawn_02", env, new Vector3(120, 0, 0), Vector3.one, "spawn_location").transform.eulerAngles = new Vector3(0, 180, 0);
+        Make("spawn_02", env, new Vector3(170, 0, 95), Vector3.one, "spawn_location").transform.eulerAngles = new Vector3(0, 180, 0);
         Make("intro_01", env, new Vector3(0, 10, -20), Vector3.one, "preview_camera");
-        Make("replay_01", env, new Vector3(-20, 8, 0), Vector3.one, "replay_camera");
-        Make("replay_02", env, new Vector3(140, 8, 0), Vector3.one, "replay_camera");
-        Make("zone_01", env, new Vector3(60, 0, 70), new Vector3(40, 10, 30), "zone_trigger");
-        Make("ditch_01", env, new Vector3(60, 0, 0), new Vector3(40, 10, 40), "ditch_trigger");
-        Make("stopfall_01", env, new Vector3(60, -30, 0), new Vector3(400, 2, 400), "stopfall_trigger");
-        Make("wall_01", env, new Vector3(-40, 0, 0), new Vector3(2, 10, 200), "box_collider");
-        Make("rock_01", env, new Vector3(180, 0, 0), new Vector3(4, 4, 4), "mesh_collider");
-        Make("barrier_01", env, new Vector3(60, 0, -120), new Vector3(40, 4, 2), "switch_collider");
+        Make("replay_01", env, new Vector3(-20, 8, 90), Vector3.one, "replay_camera");
+        Make("replay_02", env, new Vector3(220, 8, 90), Vector3.one, "replay_camera");
+        Make("zone_01", env, new Vector3(100, 0, 150), new Vector3(40, 10, 40), "zone_trigger");
+        Make("ditch_01", env, new Vector3(105, 0, 93), new Vector3(40, 10, 40), "ditch_trigger");
+        Make("stopfall_01", env, new Vector3(100, -30, 90), new Vector3(400, 2, 400), "stopfall_trigger");
+        Make("wall_01", env, new Vector3(-40, 0, 90), new Vector3(2, 10, 200), "box_collider");
+        Make("rock_01", env, new Vector3(240, 0, 90), new Vector3(4, 4, 4), "mesh_collider");
+        Make("barrier_01", env, new Vector3(100, 0, -40), new Vector3(40, 4, 2), "switch_collider");
         Make("cone_01", env, new Vector3(-20, 0, 40), Vector3.one, "rigidbody_light");
         Make("crate_01", env, new Vector3(-20, 0, 60), Vector3.one, "rigidbody_medium");
         Make("barrel_01", env, new Vector3(-20, 0, 80), Vector3.one, "rigidbody_heavy");
@@ -91,7 +91,9 @@ public static class Scenes
         GameObject car = new GameObject("car");
         car.tag = "player";
         car.transform.localScale = new Vector3(2, 2, 4);
-        car.AddComponent<Rigidbody>().mass = 100f;
+        Rigidbody body = car.AddComponent<Rigidbody>();
+        body.mass = 100f;
+        body.angularDrag = 3f;
         car.AddComponent<BoxCollider>();
         car.AddComponent<AudioSource>();
         car.AddComponent<Recorder>();
