@@ -52,7 +52,8 @@ public static class Player
     /// <summary>The active texts and buttons, the focus, the input lock and any native alert.</summary>
     public static string Screen()
     {
-        List<string> lines = new List<string> { "scene: " + Application.loadedLevelName + (UIManager.instance.IsInputLocked ? " (input locked)" : string.Empty) };
+        UIManager manager = UnityEngine.Object.FindObjectOfType<UIManager>();
+        List<string> lines = new List<string> { "scene: " + Application.loadedLevelName + (manager && manager.IsInputLocked ? " (input locked)" : string.Empty) };
         if (Prime31.EtceteraAndroid.shownAlertButtons.Length > 0)
             lines.Add("alert: " + string.Join(" / ", Prime31.EtceteraAndroid.shownAlertButtons));
         GameController game = GameController.GetInstance();

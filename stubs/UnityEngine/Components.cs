@@ -108,8 +108,6 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
         public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
-        public Vector3 relativeVelocity { get; internal set; }
     }
 
     /// <summary>
@@ -177,10 +175,8 @@ namespace UnityEngine
             }
             else if (phase == "Enter")
             {
-                Vector3 va = a.GetComponent<Rigidbody>() ? a.GetComponent<Rigidbody>().velocity : Vector3.zero;
-                Vector3 vb = b.GetComponent<Rigidbody>() ? b.GetComponent<Rigidbody>().velocity : Vector3.zero;
-                a.gameObject.SendMessage("OnCollisionEnter", new Collision { collider = b, relativeVelocity = vb - va }, SendMessageOptions.DontRequireReceiver);
-                b.gameObject.SendMessage("OnCollisionEnter", new Collision { collider = a, relativeVelocity = va - vb }, SendMessageOptions.DontRequireReceiver);
+                a.gameObject.SendMessage("OnCollisionEnter", new Collision { collider = b }, SendMessageOptions.DontRequireReceiver);
+                b.gameObject.SendMessage("OnCollisionEnter", new Collision { collider = a }, SendMessageOptions.DontRequireReceiver);
             }
         }
     }

@@ -46,11 +46,6 @@ namespace UnityEngine
             return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
         }
 
-        public override string ToString()
-        {
-            return name + " (" + GetType().Name + ")";
-        }
-
         public static void Destroy(Object obj)
         {
             Runtime.QueueDestroy(obj);
@@ -102,9 +97,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
         public Transform transform { get; private set; }
-        public GameObject gameObject { get { return this; } }
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name)
         {
@@ -220,12 +212,6 @@ namespace UnityEngine
             set { gameObject.name = value; }
         }
 
-        public string tag
-        {
-            get { return gameObject.tag; }
-            set { gameObject.tag = value; }
-        }
-
         public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
         public Component GetComponent(string type) { return gameObject.GetComponent(type); }
@@ -263,19 +249,9 @@ namespace UnityEngine
             Runtime.AddInvoke(this, methodName, time);
         }
 
-        public void CancelInvoke()
-        {
-            Runtime.CancelInvoke(this, null);
-        }
-
         public void CancelInvoke(string methodName)
         {
             Runtime.CancelInvoke(this, methodName);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return Runtime.IsInvoking(this, methodName);
         }
 
         public Coroutine StartCoroutine(IEnumerator routine)
@@ -292,16 +268,6 @@ namespace UnityEngine
     public sealed class Coroutine
     {
         internal Coroutine() { }
-    }
-
-    public sealed class WaitForSeconds
-    {
-        internal readonly float seconds;
-
-        public WaitForSeconds(float seconds)
-        {
-            this.seconds = seconds;
-        }
     }
 
     public enum SendMessageOptions

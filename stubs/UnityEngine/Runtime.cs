@@ -29,7 +29,7 @@ namespace UnityEngine
         private static int frame;
 
         private class Invocation { public MonoBehaviour owner; public string method; public float due; }
-        private class Routine { public MonoBehaviour owner; public IEnumerator body; public float wakeAt; public int frame; }
+        private class Routine { public MonoBehaviour owner; public IEnumerator body; public int frame; }
 
         public static void Reset()
         {
@@ -334,12 +334,7 @@ namespace UnityEngine
 
         internal static void CancelInvoke(MonoBehaviour owner, string method)
         {
-            invokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return invokes.Exists(i => i.owner == (object)owner && i.method == method);
+            invokes.RemoveAll(i => i.owner == (object)owner && i.method == method);
         }
 
         private static void RunInvokes()
@@ -372,7 +367,7 @@ namespace UnityEngine
                     routines.Remove(r);
                     continue;
                 }
-                if (r.frame == frame || r.wakeAt > Time.time + 1e-5f)
+                if (r.frame == frame)
                     continue;
                 if (!Advance(r))
                     routines.Remove(r);
@@ -391,11 +386,6 @@ namespace UnityEngine
                 Errors.Add(e);
                 Console.WriteLine("Exception in coroutine of " + r.owner.GetType().Name + ": " + e);
                 return false;
-            }
-            if (more)
-            {
-                WaitForSeconds wait = r.body.Current as WaitForSeconds;
-                r.wakeAt = wait != null ? Time.time + wait.seconds : 0f;
             }
             return more;
         }

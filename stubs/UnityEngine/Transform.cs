@@ -37,8 +37,6 @@ namespace UnityEngine
             get { return parentTransform == null ? this : parentTransform.root; }
         }
 
-        public int childCount { get { return children.Count; } }
-
         public Vector3 position
         {
             get { return parentTransform == null ? localPosition : parentTransform.rotation * localPosition + parentTransform.position; }
