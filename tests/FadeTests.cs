@@ -3,12 +3,6 @@ using Xunit;
 
 public class FadeTests : Game
 {
-    private static T Attach<T>(GameObject go) where T : MonoBehaviour
-    {
-        T component = go.AddComponent<T>();
-        return component;
-    }
-
     private static UIButton MakeButton(Color color)
     {
         UIButton button = new GameObject("button").AddComponent<UIButton>();
@@ -20,7 +14,7 @@ public class FadeTests : Game
     public void FadeInRisesToOpaqueThenStopsAndRestarts()
     {
         UIButton button = MakeButton(new Color(1, 1, 1, 1));
-        Attach<FadeIn>(button.gameObject);
+        button.gameObject.AddComponent<FadeIn>();
         Runtime.Step();
         Assert.InRange(button.color.a, 0f, 0.05f);
         Runtime.Run(0.5f);
@@ -37,7 +31,7 @@ public class FadeTests : Game
     public void FadeOutFallsToTransparentInItsOwnColour()
     {
         UIButton button = MakeButton(new Color(1, 0.5f, 0.25f, 0.3f));
-        Attach<FadeOut>(button.gameObject);
+        button.gameObject.AddComponent<FadeOut>();
         Runtime.Step();
         Assert.InRange(button.color.a, 0.95f, 1f);
         Runtime.Run(0.5f);

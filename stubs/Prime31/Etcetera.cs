@@ -9,12 +9,7 @@ namespace Prime31
     {
         public static string[] shownAlertButtons { get; private set; } = new string[0];
 
-        public static void showAlert(string title, string message, string positiveButton)
-        {
-            showAlert(title, message, positiveButton, string.Empty);
-        }
-
-        public static void showAlert(string title, string message, string positiveButton, string negativeButton)
+        public static void showAlert(string title, string message, string positiveButton, string negativeButton = "")
         {
             Debug.Log("Native alert: " + title + ": " + message + " [" + positiveButton + "] [" + negativeButton + "]");
             shownAlertButtons = string.IsNullOrEmpty(negativeButton) ? new[] { positiveButton } : new[] { positiveButton, negativeButton };
