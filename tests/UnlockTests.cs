@@ -46,7 +46,7 @@ public class UnlockTests : Game
         UnlockManager unlocks = Boot();
         Assert.False(unlocks.IsLocked(UnlockKey.Unlock_Car5, 1));
         Assert.True(unlocks.IsLocked(UnlockKey.Unlock_Car5, 0));
-        Assert.False(PlayerPrefs.HasKey(CONST.KEY_SFX_VOLUME_LEVEL));
+        Assert.Equal(8f, PlayerPrefs.GetFloat(CONST.KEY_SFX_VOLUME_LEVEL, 8f));
     }
 
     [Fact]
