@@ -1,2 +1,6 @@
-// The menu names the fade direction FadeMode; one enum serves both names.
-global using FadeMode = FadeDirection;
+/// <summary>Which way a menu background's alpha moves during a cross-fade.</summary>
+public enum FadeMode
+{
+    FadeIn,
+    FadeOut
+}

@@ -1,5 +1,4 @@
 using System.Collections;
-using Assets.Scripts.UI.Screens;
 using UnityEngine;
 
 /// <summary>
@@ -131,14 +130,12 @@ public class GameController : MonoBehaviour
             evt.isDirty = true;
             stateBeforePause = GameCurrentState;
             GameCurrentState = GameState.GamePaused;
-            HUDController.GetInstance().ShowMessage("PAUSED");
             player.SendMessage("OnGamePause", new GameEvent(GameEvent.GAME_PAUSE));
         }
         else if (GameCurrentState == GameState.GamePaused)
         {
             evt.isDirty = true;
             GameCurrentState = stateBeforePause;
-            HUDController.GetInstance().HideCurrentMessage();
             player.SendMessage("OnGameResume", new GameEvent(GameEvent.GAME_RESUME));
         }
     }

@@ -157,8 +157,6 @@ namespace UnityEngine
             this.r = r; this.g = g; this.b = b; this.a = a;
         }
 
-        public Color(float r, float g, float b) : this(r, g, b, 1f) { }
-
         public static Color white { get { return new Color(1, 1, 1, 1); } }
     }
 
