@@ -21,24 +21,43 @@ public static class Player
         if (words.Length == 0)
             return;
         string arg = words.Length > 1 ? words[1].Trim() : string.Empty;
+        string[] alert = Prime31.EtceteraAndroid.shownAlertButtons;
+        // A shown native alert takes every tap and key: a tap on one of its buttons answers it.
+        if (alert.Length > 0 && (words[0] == "down" || words[0] == "up" || words[0] == "tap" && !Prime31.EtceteraAndroid.Answer(arg)))
+        {
+            Console.WriteLine(line.Trim() + ": an alert is shown (" + string.Join(" / ", alert) + "), the game gets nothing");
+            return;
+        }
         switch (words[0])
         {
             case "tap":
-                Input.Touch();
-                if (!Prime31.EtceteraAndroid.Answer(arg) && !UIManager.instance.Tap(arg))
-                    Console.WriteLine("tap " + arg + ": nothing took the tap");
+                if (alert.Length == 0)
+                {
+                    Input.Touch();
+                    if (!UIManager.instance.Tap(arg))
+                        Console.WriteLine("tap " + arg + ": nothing took the tap");
+                }
                 Runtime.Step();
                 break;
             case "down":
             case "up":
-                KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), arg, true);
+                KeyCode key;
+                if (!Enum.TryParse(arg, true, out key) || !Enum.IsDefined(typeof(KeyCode), key))
+                {
+                    Console.WriteLine(line.Trim() + ": no such key");
+                    break;
+                }
                 if (key >= KeyCode.JoystickButton0)
                     Input.SetJoystickNames("Gamepad");
                 Input.SetKey(key, words[0] == "down");
                 Runtime.Step();
                 break;
             case "wait":
-                Runtime.Run(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture));
+                float seconds;
+                if (float.TryParse(arg, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds))
+                    Runtime.Run(seconds);
+                else
+                    Console.WriteLine(line.Trim() + ": not a number of seconds");
                 break;
             case "screen":
                 Console.WriteLine(Screen());

@@ -21,4 +21,15 @@ public class BootTests : Game
         Assert.Equal(1, Logged("Application.LoadLevel(" + CONST.OPTIONS + ")"));
         Assert.Equal(0, Logged("Application.LoadLevel(" + CONST.MAIN_MENU + ")"));
     }
+
+    [Fact]
+    public void TypingMistakesAreReportedAndTheRunGoesOn()
+    {
+        Load(CONST.DEFAULT_TRACK);
+        Player.Execute("down Q");
+        Player.Execute("down");
+        Player.Execute("wait abc");
+        Player.Execute("down W");
+        Assert.True(Input.GetKey(KeyCode.W));
+    }
 }

@@ -15,10 +15,19 @@ public class MenuTests : Game
         return Named(name).GetComponent<UIButton>();
     }
 
+    // The licence refusal's alert covers the menu in the start; the menu's jobs are driven
+    // behind it, through the touch screen and keys directly.
     private static void Tap(string name)
     {
-        Player.Execute("tap " + name);
-        Runtime.Run(0.1f);
+        Input.Touch();
+        UIManager.instance.Tap(name);
+        Runtime.Run(0.12f);
+    }
+
+    private static void Key(KeyCode key, bool down = true)
+    {
+        Input.SetKey(key, down);
+        Runtime.Step();
     }
 
     [Fact]
@@ -76,8 +85,8 @@ public class MenuTests : Game
     public void ExitAsksBeforeQuitting()
     {
         OpenMenu();
-        Player.Execute("down Escape");
-        Player.Execute("up Escape");
+        Key(KeyCode.Escape);
+        Key(KeyCode.Escape, false);
         Assert.Equal(PopUpBodyText.ExitGame, Named("BODY").GetComponent<SpriteText>().Text);
         Tap("POPUP_NO");
         Assert.Null(Named("POPUP"));
@@ -119,7 +128,7 @@ public class MenuTests : Game
     public void NoHighlightWithoutAController()
     {
         MainMenuController menu = OpenMenu();
-        Player.Execute("down Return");
+        Key(KeyCode.Return);
         Assert.Null(menu.HighlightedItem);
         Assert.Equal(CONST.MAIN_MENU, Application.loadedLevelName);
     }
@@ -130,9 +139,9 @@ public class MenuTests : Game
         Input.SetJoystickNames("Gamepad");
         MainMenuController menu = OpenMenu();
         Assert.Equal("UI_BUTTON_CAREER", menu.HighlightedItem.name);
-        Player.Execute("down RightArrow");
+        Key(KeyCode.RightArrow);
         Assert.Equal("UI_BUTTON_UPGRADE", menu.HighlightedItem.name);
-        Player.Execute("down Return");
+        Key(KeyCode.Return);
         Runtime.Run(0.1f);
         Assert.Equal(CONST.UPGRADE, Application.loadedLevelName);
     }
@@ -144,12 +153,12 @@ public class MenuTests : Game
         MainMenuController menu = OpenMenu();
         Tap("UI_BUTTON_EXIT");
         Assert.Null(menu.HighlightedItem);
-        Player.Execute("down JoystickButton0");
-        Player.Execute("up JoystickButton0");
-        Player.Execute("down RightArrow");
+        Key(KeyCode.JoystickButton0);
+        Key(KeyCode.JoystickButton0, false);
+        Key(KeyCode.RightArrow);
         Assert.Null(menu.HighlightedItem);
         Tap("POPUP_NO");
-        Player.Execute("down JoystickButton2");
+        Key(KeyCode.JoystickButton2);
         Assert.Equal("UI_BUTTON_CAREER", menu.HighlightedItem.name);
     }
 
@@ -166,10 +175,16 @@ public class MenuTests : Game
     }
 
     [Fact]
-    public void AnsweringTheLicenceAlertYesQuits()
+    public void TheLicenceRefusalCoversTheMenuAndYesQuits()
     {
         OpenMenu();
-        Player.Execute("tap Yes");
+        Player.Execute("tap UI_BUTTON_CAREER");
+        Player.Execute("down Escape");
+        Runtime.Run(0.1f);
+        Assert.Equal(CONST.MAIN_MENU, Application.loadedLevelName);
+        Assert.Null(Named("POPUP"));
+        Assert.False(Runtime.QuitRequested);
+        Player.Execute("tap yes");
         Assert.True(Runtime.QuitRequested);
     }
 
