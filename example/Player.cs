@@ -84,11 +84,24 @@ public static class Player
         List<string> buttons = new List<string>();
         foreach (UIButton b in UnityEngine.Object.FindObjectsOfType<UIButton>())
             if (!b.IsHidden())
-                buttons.Add(b.color.a < 0.999f ? b.name + "(alpha " + b.color.a.ToString("0.00") + ")" : b.name);
+                buttons.Add(b.name + Shade(b.color));
         lines.Add("buttons: " + string.Join(", ", buttons));
+        foreach (GUITexture g in UnityEngine.Object.FindObjectsOfType<GUITexture>())
+            lines.Add("texture " + g.name + ": " + (g.texture ? g.texture.name : "none") + ", alpha " + g.color.a.ToString("0.00"));
         foreach (SpriteText t in UnityEngine.Object.FindObjectsOfType<SpriteText>())
             if (t.Text.Length > 0)
                 lines.Add("text " + t.name + ": " + t.Text);
         return string.Join(Environment.NewLine, lines);
+    }
+
+    /// <summary>A colour that is not white, and an alpha below 1, in brackets.</summary>
+    private static string Shade(Color c)
+    {
+        List<string> parts = new List<string>();
+        if (c.r < 1 || c.g < 1 || c.b < 1)
+            parts.Add("colour " + c.r.ToString("0.00") + " " + c.g.ToString("0.00") + " " + c.b.ToString("0.00"));
+        if (c.a < 0.999f)
+            parts.Add("alpha " + c.a.ToString("0.00"));
+        return parts.Count == 0 ? string.Empty : "(" + string.Join(", ", parts) + ")";
     }
 }

@@ -2,11 +2,12 @@ using UnityEngine;
 
 /// <summary>
 /// Stands in for the editor's scenes: creates only the objects, names, tags and components that
-/// the scripts look up. Knows the boot scene, the main menu and one race.
+/// the scripts look up. Knows the boot scene, the main menu, one race and the UI fades.
 /// </summary>
 public static class Scenes
 {
     public const string BOOT = "Boot";
+    public const string FADES = "Fades";
 
     public static bool Build(string name)
     {
@@ -15,6 +16,7 @@ public static class Scenes
             case BOOT: BuildBoot(); return true;
             case CONST.MAIN_MENU: BuildMainMenu(); return true;
             case CONST.DEFAULT_TRACK: BuildRace(); return true;
+            case FADES: BuildFades(); return true;
             default: return false;
         }
     }
@@ -39,6 +41,22 @@ public static class Scenes
         UIButton leaderboard = new GameObject("UI_BUTTON_LEADERBOARD").AddComponent<UIButton>();
         leaderboard.scriptWithMethodToInvoke = menu;
         leaderboard.methodToInvoke = "OnLeaderBoard";
+    }
+
+    /// <summary>The UI fade components: a button fading in, one fading out, a two-canvas slideshow.</summary>
+    private static void BuildFades()
+    {
+        UIButton fadeIn = new GameObject("FADE_IN").AddComponent<UIButton>();
+        fadeIn.color = new Color(1, 0.5f, 0, 1);
+        fadeIn.gameObject.AddComponent<FadeIn>();
+        UIButton fadeOut = new GameObject("FADE_OUT").AddComponent<UIButton>();
+        fadeOut.color = new Color(0, 0.5f, 1, 1);
+        fadeOut.gameObject.AddComponent<FadeOut>();
+        CrossFading slideshow = new GameObject("Slideshow").AddComponent<CrossFading>();
+        slideshow.imageCanvus1 = new GameObject("SLIDE_1").AddComponent<GUITexture>();
+        slideshow.imageCanvus2 = new GameObject("SLIDE_2").AddComponent<GUITexture>();
+        slideshow.imagePathPrefix = "Slideshow/";
+        slideshow.imageNamePrefix = "image";
     }
 
     private static GameObject Make(string name, Transform parent, Vector3 position, Vector3 scale, string marker)

@@ -44,11 +44,12 @@ public class FadeIn : MonoBehaviour
                 //Fades the alpha from 0 to 1 over X seconds
                 alpha = 1-timeLeft/fadeDuration;
                 alpha = Mathf.Clamp01(alpha);
-                canvus.SetColor(new Color(0,0,0, alpha));
+                canvus.SetColor(new Color(c.r, c.g, c.b, alpha));
             }
             else{
-                // Final colour set once the fade time runs out; doFading stops further updates.
-                canvus.SetColor(new Color(0,0,0, 1));
+                // The button's own colour at full alpha once the fade time runs out; doFading stops
+                // further updates.
+                canvus.SetColor(new Color(c.r, c.g, c.b, 1));
                 doFading = false;
             }
         }
