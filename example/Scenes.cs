@@ -73,6 +73,8 @@ public static class Scenes
     /// <summary>
     /// A race on the loop the car drives clockwise (seen from above) when it holds gas and right
     /// steering from the start at the origin facing +z: gates on its west, north, east and south.
+    /// Beyond the west wall, where the loop driven with left steering leaves the track, the ground
+    /// falls away (the stopfall volume).
     /// </summary>
     private static void BuildRace()
     {
@@ -93,7 +95,7 @@ public static class Scenes
         Make("replay_02", env, new Vector3(220, 8, 90), Vector3.one, "replay_camera");
         Make("zone_01", env, new Vector3(100, 0, 150), new Vector3(40, 10, 40), "zone_trigger");
         Make("ditch_01", env, new Vector3(105, 0, 93), new Vector3(40, 10, 40), "ditch_trigger");
-        Make("stopfall_01", env, new Vector3(100, -30, 90), new Vector3(400, 2, 400), "stopfall_trigger");
+        Make("stopfall_01", env, new Vector3(-60, 0, 90), new Vector3(20, 10, 200), "stopfall_trigger");
         Make("wall_01", env, new Vector3(-40, 0, 90), new Vector3(2, 10, 200), "box_collider");
         Make("rock_01", env, new Vector3(240, 0, 90), new Vector3(4, 4, 4), "mesh_collider");
         Make("barrier_01", env, new Vector3(100, 0, -40), new Vector3(40, 4, 2), "switch_collider");

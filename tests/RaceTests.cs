@@ -231,16 +231,18 @@ public class RaceTests : Game
         Runtime.Step();
         Assert.Equal(HUDMessages.OffTrack, Text("MESSAGE"));
 
-        Place(new Vector3(100, -30, 90));
-        Runtime.Step();
-        Assert.Equal(Named("spawn_02").transform.position, car.transform.position);
+        Place(new Vector3(-45, 0, 100), 270f);
+        car.GetComponent<Rigidbody>().velocity = new Vector3(-15, 0, 0);
+        Runtime.Run(1f);
+        Assert.Equal(Named("spawn_01").transform.position, car.transform.position);
+        Assert.Equal(Vector3.zero, car.GetComponent<Rigidbody>().velocity);
 
-        Place(new Vector3(10, 0, -10));
+        Place(new Vector3(160, 0, 90));
         car.transform.eulerAngles = new Vector3(0, 0, 180);
         Runtime.Run(4f);
-        Assert.Equal(new Vector3(10, 0, -10).x, car.transform.position.x, 1);
+        Assert.Equal(160f, car.transform.position.x, 1);
         Runtime.Run(1.5f);
-        Assert.Equal(Named("spawn_01").transform.position, car.transform.position);
+        Assert.Equal(Named("spawn_02").transform.position, car.transform.position);
     }
 
     [Fact]
