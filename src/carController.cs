@@ -866,12 +866,13 @@ public class carController : MonoBehaviour
 
     private void CalculateNonComboScore()//add the non combo score to the total
     {
-        if (driftScore > 0)
+        if (driftScore > 0 && currentCombo == ComboType.no_combo)
 		{
 			recRef.stopRecording();
 			hudController.CurrentScoreText.Text ="0";
 			_gameController.TotalScore = _gameController.TotalScore + (driftScore * driftCombo);
 			hudController.TotalScoreText.Text = _gameController.TotalScore.ToString();
+			driftScore = 0;
         }
     }
 	

@@ -145,8 +145,8 @@ public class RaceTests : Game
         Player.Execute("down D");
         Runtime.Run(12f);
         Assert.True(car.GetComponent<Recorder>().FrameCount > 0);
-        Assert.True(game.TotalScore > 0);
-        Assert.Equal(game.TotalScore.ToString(), Text("TOTAL_SCORE"));
+        Assert.True(int.Parse(Text("CURRENT_SCORE")) > 0);
+        Assert.Equal(0, game.TotalScore);
         string combo = Text("MESSAGE");
         Assert.Contains(combo, new[] { "speed_bonus", "style_bonus", "bonus_zone" });
         Assert.StartsWith("x", Text("DRIFT"));
@@ -169,11 +169,28 @@ public class RaceTests : Game
         Slide(zone, Vector3.zero, 1.5f);
         Assert.Equal(HUDMessages.Combo, Text("MESSAGE"));
         Assert.True(game.TotalScore > 0);
+        Assert.Equal(Text("SCORE"), game.TotalScore.ToString());
 
         Slide(new Vector3(-100, 0, -100), Vector3.zero, 0.1f);
         Slide(zone, new Vector3(60, 0, 0), 3f);
         Assert.Equal("speed_bonus", Text("MESSAGE"));
         Assert.Equal("x7 MULTIPLIER", Text("DRIFT"));
+    }
+
+    [Fact]
+    public void APlainDriftCountsOnceAtItsEndAndNotAgain()
+    {
+        StartRace();
+        Slide(Vector3.zero, new Vector3(12, 0, 0), 1f);
+        int points = int.Parse(Text("CURRENT_SCORE"));
+        Slide(Vector3.zero, Vector3.zero, 2f);
+        Assert.Equal(points, game.TotalScore);
+        Slide(Vector3.zero, new Vector3(12, 0, 0), 1f);
+        Assert.Equal(points.ToString(), Text("CURRENT_SCORE"));
+        Slide(Vector3.zero, Vector3.zero, 2f);
+        Visit("lap_01", "lap_02", "lap_01", "lap_02", "lap_01");
+        Assert.Equal(GameState.GameFinished, game.GameCurrentState);
+        Assert.Equal(2 * points, game.TotalScore);
     }
 
     [Fact]
