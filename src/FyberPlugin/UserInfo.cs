@@ -1,5 +1,5 @@
 using UnityEngine;
-using FyberLitJson;
+using LitJson;
 
 namespace FyberPlugin
 {
