@@ -39,7 +39,7 @@ public class CONST
     public const string KEY_STEERING_SENSITIVITY = "KEY_STEERING_SENSITIVITY";
     public const string KEY_TRACK_NAME = "KEY_TRACK_NAME";
     public const string KEY_SHOW_TUTORIAL = "KEY_SHOW_TUTORIAL";
-    public const string KEY_CAREER_TOATL = "KEY_CAREER_TOTAL";
+    public const string KEY_CAREER_TOTAL = "KEY_CAREER_TOTAL";
     public const string KEY_LAST_SELECTED_CAR = "KEY_LAST_SELECTED_CAR";
     public const string KEY_LAST_SELECTED_COLOR = "KEY_LAST_SELECTED_COLOR";
     public const string KEY_LAST_SELECTED_TRACK = "KEY_LAST_SELECTED_TRACK";

@@ -31,8 +31,8 @@ public class MainMenuController : UIController
         base.Awake();        
         // The menu prefab is chosen per screen resolution; the x scale is stretched by the aspect
         // ratio factor plus a per-controller fix, y and z stay 1.
-        this.bq = GameObject.Instantiate(Resources.Load(CONST.PREFAB_BASE_PATH + "MAINMENU_" + CONST.GetResolutionText())) as GameObject;        
-        this.bq.transform.localScale = new Vector3(CONST.DELTA_RATIO + this.LOCAL_SCALE_FIX, 1, 1);
+        this.screenLayout = GameObject.Instantiate(Resources.Load(CONST.PREFAB_BASE_PATH + "MAINMENU_" + CONST.GetResolutionText())) as GameObject;        
+        this.screenLayout.transform.localScale = new Vector3(CONST.DELTA_RATIO + this.LOCAL_SCALE_FIX, 1, 1);
         // Sized from totalImage in Awake so Start can fill it. Start reads backgrounds[1], so
         // totalImage must be at least 2, and the prefab needs children UI_BACKGROUND1 through
         // UI_BACKGROUND{totalImage} or GetComponent throws on a null object.
@@ -46,7 +46,7 @@ public class MainMenuController : UIController
 
         GameObject g = null;
         
-        GameObject uiButton = GameUtil.FindChildByName(this.bq, "UI_BUTTONS");
+        GameObject uiButton = GameUtil.FindChildByName(this.screenLayout, "UI_BUTTONS");
 
         g = GameUtil.FindChildByName(uiButton, "UI_BUTTON_CAREER");
 
@@ -125,7 +125,7 @@ public class MainMenuController : UIController
         String name = "UI_BACKGROUND";
         String childName = null;
         int j = 1;
-        GameObject back = GameUtil.FindChildByName(bq, "BACKGROUNDS");
+        GameObject back = GameUtil.FindChildByName(screenLayout, "BACKGROUNDS");
         for (int i = 0; i < backgrounds.Length; i++)
         {
             j = i + 1;
@@ -417,7 +417,7 @@ public class MainMenuController : UIController
         GameObject g = null;
         // Called after a bundle unlock, so CONST.IS_FULL_VERSION is read as it stands then, not as
         // it was in Start.
-        GameObject uiButton = GameUtil.FindChildByName(this.bq, "UI_BUTTONS");
+        GameObject uiButton = GameUtil.FindChildByName(this.screenLayout, "UI_BUTTONS");
         if (CONST.IS_FULL_VERSION)
         {
             g = GameUtil.FindChildByName(uiButton, "UI_BUTTON_UPGRADE");
@@ -531,10 +531,10 @@ public class MainMenuController : UIController
         }    
     }
 
-    void BundlePurchased(string budndleId)
+    void BundlePurchased(string bundleId)
     {
         // Only the full-game upgrade changes the menu; other bundle unlocks are ignored.
-        if (budndleId == RRPlugin.PluginDatabase.Instance.GetProductDefinition(IAPKeys.ProductKeys.FullGameVersionUpgrade).ProductKey)
+        if (bundleId == RRPlugin.PluginDatabase.Instance.GetProductDefinition(IAPKeys.ProductKeys.FullGameVersionUpgrade).ProductKey)
         {
             restorationDoneEvent();
         }

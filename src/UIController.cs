@@ -3,12 +3,12 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Base of the menu screens: the screen's layout (bq), gamepad and keyboard navigation between its
+/// Base of the menu screens: the screen's layout, gamepad and keyboard navigation between its
 /// buttons, and the shared sound and scene helpers. Navigation is ignored while a pop-up is open.
 /// </summary>
 public class UIController : MonoBehaviour
 {
-    protected GameObject bq;
+    protected GameObject screenLayout;
     protected float LOCAL_SCALE_FIX = 0f;
 
     private readonly List<NavItem> navItems = new List<NavItem>();

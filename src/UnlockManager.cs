@@ -227,7 +227,7 @@ public class UnlockManager : MonoBehaviour {
 		PlayerPrefs.SetFloat(CONST.KEY_STEERING_SENSITIVITY,5);
 		PlayerPrefs.SetString(CONST.KEY_TRACK_NAME,CONST.DEFAULT_TRACK);
 		PlayerPrefs.SetInt(CONST.KEY_SHOW_TUTORIAL,1); 
-		PlayerPrefs.SetFloat(CONST.KEY_CAREER_TOATL, 0);
+		PlayerPrefs.SetFloat(CONST.KEY_CAREER_TOTAL, 0);
 
 		
 		PlayerPrefs.SetInt(CONST.KEY_LAST_SELECTED_CAR,0);
@@ -425,16 +425,16 @@ public class UnlockManager : MonoBehaviour {
 			ShowBundlePopup(productIdentifier);
 	}
 
-	private void ShowBundlePopup(string budndleId)
+	private void ShowBundlePopup(string bundleId)
 	{
 		bool showPopup = true;
 		string popUpStr = string.Empty;
 		// Product keys are looked up each time from the plugin database rather than cached.
-		if(budndleId == RRPlugin.PluginDatabase.Instance.GetProductDefinition(IAPKeys.ProductKeys.BundleI).ProductKey)
+		if(bundleId == RRPlugin.PluginDatabase.Instance.GetProductDefinition(IAPKeys.ProductKeys.BundleI).ProductKey)
 		{
 			popUpStr = PopUpBodyText.InAppBundleEndurance;
 		}
-		else if(budndleId ==  RRPlugin.PluginDatabase.Instance.GetProductDefinition(IAPKeys.ProductKeys.BundleII).ProductKey)
+		else if(bundleId ==  RRPlugin.PluginDatabase.Instance.GetProductDefinition(IAPKeys.ProductKeys.BundleII).ProductKey)
 		{
 			popUpStr = PopUpBodyText.InAppBundleUnlimited;
 		}
