@@ -108,9 +108,7 @@ public class CrossFading : MonoBehaviour
         string imageTexturePath = imagePathPrefix+imageNamePrefix+imageIndex;
 
         //Load the texture from Resources very easily
-        Texture testTexture = (Texture)Resources.Load(imageTexturePath, typeof(Texture));
-
-        return testTexture;
+        return (Texture)Resources.Load(imageTexturePath, typeof(Texture));
     }
 
     //Set initial data to do process fading

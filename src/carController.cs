@@ -669,7 +669,7 @@ public class carController : MonoBehaviour
 					currentCombo = ComboType.speed_bonus;
 				}
 			}
-			int limitedAngle = (int)((myAngle>90.0f)?(int)myAngle%90:(int)myAngle);
+			int limitedAngle = (myAngle>90.0f)?(int)myAngle%90:(int)myAngle;
 			if (limitedAngle > CONST.ANGLE_MIN)//if it is greater than the minimum angle
 			{
 				int currentAngle = (int)(limitedAngle-CONST.ANGLE_MIN);
@@ -943,7 +943,7 @@ public class carController : MonoBehaviour
         if (!grounded || gear == 0)//we are not on the ground, therefore there is no gear ratio, otherwise you would be able to fly like superman
         {
             //find the engine RPM in this scenario and clamp it off so it stays between the idle and maximum
-            engineRPM = engineRPM += ((motor - 0.3f) * 25000) * Time.deltaTime;
+            engineRPM += ((motor - 0.3f) * 25000) * Time.deltaTime;
 			engineRPM = Mathf.Clamp(engineRPM, minRPM, maxRPM);
             return 0;//return 0 for the torque.
         }
@@ -1028,8 +1028,6 @@ public class carController : MonoBehaviour
 
 	bool IsLapComplete(GameObject obj)
 	{
-		bool complete = true;
-
 		int index = _gameController.LapPointList.IndexOf(obj);
 
 		for(int i=0;i<_gameController.LapPointList.Count ;i++)
@@ -1044,7 +1042,7 @@ public class carController : MonoBehaviour
 		ResetLapCheck();
 		_lapCheck[0]=true;
 
-		return complete;
+		return true;
 	}
 
 	Vector3 LowPassFilter(Vector3 newSample, float LowPassFilterFactor)//low pass accel
